@@ -1,4 +1,4 @@
-/* Stand-in for Windows' user32.dll: the three functions HelpViewerInvoker calls. No window is raised or restored. */
+/* Stand-in for Windows' user32.dll: the functions HelpViewerInvoker calls; it moves no window. */
 int SetForegroundWindow(void *hWnd) { return 1; }
 int ShowWindow(void *hWnd, int nCmdShow) { return 1; }
 int IsIconic(void *hWnd) { return 0; }

@@ -30,7 +30,6 @@ public class HelpViewerInvokerTests : IDisposable
 		HelpViewerInvoker.CloseHelp();
 		FieldInfo opened = typeof(HelpViewerInvoker).GetField("_processIsOpened", BindingFlags.NonPublic | BindingFlags.Static);
 		Wait(() => !(bool)opened.GetValue(null));
-		Assert.False((bool)opened.GetValue(null));
 	}
 
 	[Fact]

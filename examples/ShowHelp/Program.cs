@@ -1,7 +1,7 @@
 using System;
 using Teltatro.MelsaNex.Help;
 
-// ShowHelp VIEWER_FOLDER/ COLLECTION.qhc: shows each line read, a qthelp:// topic or a keyword, until an empty line
+// ShowHelp VIEWER_FOLDER/ COLLECTION.qhc, then a keyword or qthelp:// topic a line
 class Program
 {
 	static void Main(string[] args)
