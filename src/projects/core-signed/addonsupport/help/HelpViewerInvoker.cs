@@ -48,14 +48,14 @@ namespace Teltatro.MelsaNex.Help
 					string sQtAssist = _viewerPath + "assistant.exe";
 
 					_qtAssist.EnableRaisingEvents = true;
-					_qtAssist.Exited += new EventHandler( process_Exited );   
+					_qtAssist.Exited += new EventHandler( process_Exited );
 					_qtAssist.StartInfo.FileName = sQtAssist;
 					_qtAssist.StartInfo.Arguments = "-collectionfile \"" + sHelpFile + "\" -enableRemoteControl";
 					_qtAssist.StartInfo.UseShellExecute = false;
 					_qtAssist.StartInfo.RedirectStandardOutput = true;
 					_qtAssist.StartInfo.RedirectStandardInput = true;
 					_qtAssist.Start();
-					_processIsOpened = true;                  
+					_processIsOpened = true;
 				}
 
 				StreamWriter sw = _qtAssist.StandardInput;
@@ -63,7 +63,7 @@ namespace Teltatro.MelsaNex.Help
 				if(keyword.Length > 0)
 				{
 					sw.WriteLine("activateKeyword " + SanitizeRemoteArgument(keyword) + ";");
-				} 
+				}
 				else
 				{
 					sw.WriteLine("setSource " + SanitizeRemoteArgument(topicURL) + ";");
@@ -92,20 +92,20 @@ namespace Teltatro.MelsaNex.Help
 			_processIsOpened = false;
 		}
 
-        public static void CloseHelp()
-        {
-            if (_processIsOpened)
-            {
-                try
-                {
-					 _qtAssist.Kill();
-                }
-                catch (Exception )
-                {
-                    //do nothing. Process has already been exited or killed
-                }
-            }
-        }
+		public static void CloseHelp()
+		{
+			if (_processIsOpened)
+			{
+				try
+				{
+					_qtAssist.Kill();
+				}
+				catch (Exception )
+				{
+					//do nothing. Process has already been exited or killed
+				}
+			}
+		}
 
 		public void ShowErrorMessage()
 		{
